@@ -1,0 +1,11 @@
+namespace GameList
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            new Repair();
+           
+        }
+    }
+}
