@@ -9,7 +9,7 @@ namespace GameList
         private bool winState = true;
         public Repair()
         {
-            string path = Environment.CurrentDirectory + "\\";
+            string path = Environment.CurrentDirectory + System.IO.Path.DirectorySeparatorChar;
             
             ConsoleColor color = Console.ForegroundColor;
             Console.ForegroundColor = ConsoleColor.Red;

@@ -26,7 +26,7 @@ namespace GamePackageDele
 
         public Repair()
         {
-            string dirPath = System.Environment.CurrentDirectory + "\\";
+            string dirPath = System.Environment.CurrentDirectory + Path.DirectorySeparatorChar;
             dirPath = Directory.GetDirectoryRoot(dirPath);
             if (Regex.IsMatch(dirPath, "C:\\\\"))
             {
@@ -45,7 +45,7 @@ namespace GamePackageDele
             GetDir(dirPath);
             foreach(string dt in allDir)
             {
-                if(Regex.IsMatch(dt, @".*\\GameBox\\\d{4,8}.*"))
+                if(Regex.IsMatch(dt, @".*[\\/]GameBox[\\/]\d{4,8}.*"))
                 {
                     DirectoryInfo info = new DirectoryInfo(dt);
                     FileInfo[] files = info.GetFiles();
