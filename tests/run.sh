@@ -52,18 +52,19 @@ missing() {
 }
 check "job 1: missing gameList.xml reported" missing
 
-# job 2: the .zip packages lying in GameBox/<4 to 8 digits> folders of the drive are deleted, nothing else
+# job 2: the .zip packages lying in GameBox/<4 to 8 digits> folders of the drive are deleted, nothing else;
+# a game folder it may not read (root, without its right to read every folder) is passed over
 packages() {
   local d=$t/drive g=$t/drive/7663VRPlatform/GameBox
-  mkdir -p "$g/1234/sub" "$g/abc" "$d/GameBox/123" "$d/other"
-  touch "$g/1234/a.zip" "$g/1234/b.txt" "$g/1234/sub/c.zip" "$g/abc/d.zip" "$d/GameBox/123/f.zip" "$d/other/e.zip"
-  start "$d" "bash $root/stubs/drive.sh $d $root/002_GamePackageDele/bin/Debug/net10.0/GamePackageDele.dll"
+  mkdir -p "$g/1234/sub" "$g/5678" "$g/abc" "$d/GameBox/123" "$d/other"
+  touch "$g/1234/a.zip" "$g/1234/b.txt" "$g/1234/sub/c.zip" "$g/abc/d.zip" "$d/GameBox/123/f.zip" "$d/other/e.zip" "$g/5678/g.zip" && chmod 000 "$g/5678"
+  start "$d" "setpriv --bounding-set -dac_override,-dac_read_search bash $root/stubs/drive.sh $d $root/002_GamePackageDele/bin/Debug/net10.0/GamePackageDele.dll"
   waitfor 按回车键继续 && printf '\r' >&3 && waitfor 执行完成
   local done=$?
   stop && [ $done = 0 ] && [ ! -e "$g/1234/a.zip" ] && [ ! -e "$g/1234/sub/c.zip" ] &&
     has "删除成功   /7663VRPlatform/GameBox/1234/a.zip" "$t/out" &&
     has "删除成功   /7663VRPlatform/GameBox/1234/sub/c.zip" "$t/out" &&
-    [ -e "$g/1234/b.txt" ] && [ -e "$g/abc/d.zip" ] && [ -e "$d/GameBox/123/f.zip" ] && [ -e "$d/other/e.zip" ]
+    [ -e "$g/1234/b.txt" ] && [ -e "$g/abc/d.zip" ] && [ -e "$d/GameBox/123/f.zip" ] && [ -e "$d/other/e.zip" ] && [ -e "$g/5678/g.zip" ]
 }
 check "job 2: GameBox packages deleted" packages
 

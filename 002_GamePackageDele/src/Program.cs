@@ -48,7 +48,8 @@ namespace GamePackageDele
                 if(Regex.IsMatch(dt, @".*[\\/]GameBox[\\/]\d{4,8}.*"))
                 {
                     DirectoryInfo info = new DirectoryInfo(dt);
-                    FileInfo[] files = info.GetFiles();
+                    FileInfo[] files;
+                    try { files = info.GetFiles(); } catch(Exception) { continue; }
                     foreach (var f in files)
                     {
                         if(f.FullName.EndsWith(".zip"))
