@@ -31,11 +31,9 @@ namespace GameList
                         foreach (var item in gamepath.Keys)
                         {
                             if (gamepath[item] == null) continue;
-                            bool match = Regex.IsMatch(gamepath[item], "7663VRPlatform");
-                            if (match)
+                            if (Regex.IsMatch(gamepath[item], "7663VRPlatform"))
                             {
-                                bool state = doc.UpdateAtrib("g" + item, "download_path", path);
-                                if (state)
+                                if (doc.UpdateAtrib("g" + item, "download_path", path))
                                 {
                                     Console.WriteLine("g{0} 修复成功", item);
                                 }
