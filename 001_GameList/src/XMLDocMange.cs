@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
 
 namespace GameList
@@ -85,11 +84,7 @@ namespace GameList
                     root = root.SelectSingleNode(xmlPathNode[i]);
                 }
 
-                StringReader sr = new StringReader(root.InnerXml);
-
-                sn = sr.ReadToEnd();
-
-                sr.Close();
+                sn = root.InnerXml;
 
             }
             catch
@@ -117,9 +112,7 @@ namespace GameList
                 xmlDoc.Load(xmlfile);
                 XmlNode root = xmlDoc.SelectSingleNode(xmlPathNode);
 
-                StringReader sr = new StringReader(root.InnerXml);
-                sn = sr.ReadToEnd();
-                sr.Close();
+                sn = root.InnerXml;
 
             }
             catch (Exception)
@@ -290,8 +283,7 @@ namespace GameList
             try
             {
 
-                XmlNode xn = xmlDoc.GetElementsByTagName(parentNode)[0];
-                return xn;
+                return xmlDoc.GetElementsByTagName(parentNode)[0];
             }
             catch (Exception)
             {
