@@ -21,7 +21,7 @@ has() { grep -qF -- "$1" "$2"; }
 
 gameTool="script -qefc 'dotnet $root/001_GameList/bin/Debug/net10.0/lorberel_gameTool.dll' /dev/null"
 
-# job 1: games that point into 7663VRPlatform are pointed at the platform folder, the others stay
+# lorberel_gameTool: games that point into 7663VRPlatform are pointed at the platform folder, the others stay
 repair() {
   mkdir -p "$t/plat" && cat >"$t/plat/gameList.xml" <<'EOF'
 <?xml version="1.0" encoding="utf-8"?>
@@ -41,18 +41,18 @@ EOF
     has '<g1003 game_id="1003" />' "$t/plat/gameList.xml" &&
     has '<game game_id="1005" download_path="D:\7663VRPlatform\x\" />' "$t/plat/gameList.xml"
 }
-check "job 1: gameList.xml repaired" repair
+check "lorberel_gameTool: gameList.xml repaired" repair
 
-# job 1, the harmless mistake: a folder without gameList.xml
+# lorberel_gameTool, the harmless mistake: a folder without gameList.xml
 missing() {
   mkdir -p "$t/empty" && start "$t/empty" "$gameTool"
   waitfor 按回车键继续 && printf '\r' >&3 && waitfor "gameList.xml 文件不存在"
   local found=$?
   stop && [ $found = 0 ] && [ ! -e "$t/empty/gameList.xml" ]
 }
-check "job 1: missing gameList.xml reported" missing
+check "lorberel_gameTool: missing gameList.xml reported" missing
 
-# job 2: the .zip packages lying in GameBox/<4 to 8 digits> folders of the drive are deleted, nothing else;
+# GamePackageDele: the .zip packages lying in GameBox/<4 to 8 digits> folders of the drive are deleted, nothing else;
 # a game folder it may not read (root, without its right to read every folder) is passed over
 packages() {
   local d=$t/drive g=$t/drive/7663VRPlatform/GameBox
@@ -66,7 +66,7 @@ packages() {
     has "删除成功   /7663VRPlatform/GameBox/1234/sub/c.zip" "$t/out" &&
     [ -e "$g/1234/b.txt" ] && [ -e "$g/abc/d.zip" ] && [ -e "$d/GameBox/123/f.zip" ] && [ -e "$d/other/e.zip" ] && [ -e "$g/5678/g.zip" ]
 }
-check "job 2: GameBox packages deleted" packages
+check "GamePackageDele: GameBox packages deleted" packages
 
 echo "$pass passed, $fail failed"
 [ "$fail" = 0 ]
